@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the example's scenes from a clean world and a fresh data folder, and feeds input.</summary>
+public static class World
+{
+	public static List<string> Errors = new List<string>();
+
+	static World()
+	{
+		Application.logMessageReceived += (text, stack, type) =>
+		{
+			if (type == LogType.Error || type == LogType.Exception) Errors.Add(text + "\n" + stack);
+		};
+	}
+
+	public static void Start(int scene, GameMaster.Beginning begin = GameMaster.Beginning.Default, int which = 0, bool keepData = false)
+	{
+		Host.Reset();
+		if (!keepData)
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "puzzle-tests", Path.GetRandomFileName());
+			Random.InitState(1);
+		}
+		Errors.Clear();
+		Scenes.Begin = begin;
+		Scenes.WhichToLoad = which;
+		Scenes.Register();
+		SceneManager.LoadScene(scene);
+		Run(1 / 60f);
+	}
+
+	public static void Run(float seconds) => Program.Wait(seconds);
+
+	public static void Press(string button)
+	{
+		Input.SetButton(button, true);
+		Run(0.1f);
+		Input.SetButton(button, false);
+		Run(1 / 60f);
+	}
+
+	public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+	public static GameObject Named(string name) => GameObject.Find(name);
+	public static CanvasGroup Panel(string name) => Object.FindObjectsOfType<CanvasGroup>().FirstOrDefault(c => c.name == name && c.alpha > 0);
+}

@@ -97,8 +97,8 @@ public MoveMode		mvMode;
 	public void InitInteractionModel()	{		// In Beginning && PrefToggle from Pause menu
 		int 		invPref = PlayerPrefs.GetInt("InvertY");
 		inverseY 	= invPref == 1 ? -1 : 1; 	// interpret binary whether inverse or not
-		int			sensPref = PlayerPrefs.GetInt("Sensitivity", 3);
-		// Sensitivity 3 (the default) gives 0.25 + 0.75 = 1.0; each step adds 0.25.
+		int			sensPref = PlayerPrefs.GetInt("Sensitivity", 2);
+		// Sensitivity 2 (the default, as the menu shows it) gives 0.25 + 0.5 = 0.75; each step adds 0.25.
 		float		sensMult = (0.25f) + (sensPref*0.25f);
 		if(FPS_mouse){
 			inverseX 		= -1;

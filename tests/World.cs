@@ -49,4 +49,15 @@ public static class World
 	public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 	public static GameObject Named(string name) => GameObject.Find(name);
 	public static CanvasGroup Panel(string name) => Object.FindObjectsOfType<CanvasGroup>().FirstOrDefault(c => c.name == name && c.alpha > 0);
+
+	/// <summary>Looks at button index of a menu of count buttons (CanvasControl.Aim) and clicks it.</summary>
+	public static void Click(int index, int count)
+	{
+		float pos = Mathf.Floor(count / 2f) * 0.1f - 0.1f * index;
+		Find<CamControl>().SetRot(new Vector3(-(float)System.Math.Asin(pos) * Mathf.Rad2Deg, 0, 0));
+		Run(1 / 60f);
+		Press("mouse0");
+	}
+
+	public static string[] Texts(string panel) => Panel(panel).GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
 }

@@ -483,7 +483,9 @@ public static class Scenes
 		SS(win, 2);
 		win.AddComponent<ApseJambsWin>();
 		GameObject frame = Make("winFrame", T(win));
-		MakeHole(Make("winHole", T(frame)), "").nogos = new[] { "Plank" };
+		Hole winHole = MakeHole(Make("winHole", T(frame)), "");
+		winHole.nogos = new[] { "Plank" };
+		winHole.size = 2;
 		Make("winMesh", T(frame), 0, 0.8f, 0).AddComponent<MeshCollider>();
 		GameObject niche = Make("floorNiche", at, 0, 0.2f, 2, "Top");
 		SS(niche, 2);
@@ -529,7 +531,7 @@ public static class Scenes
 		topHeavy.boardItem = l.board;
 		topHeavy.boardHole = l.jamb0;
 		l.topHeavy = topHeavy;
-		MakeItem(Make("plank", null, 27, 0.3f, 27), "Plank");
+		MakeItem(Make("plank", null, 27, 0.3f, 27), "Plank").size = 2;
 
 		// sun
 		GameObject orbit = Make("sunOrbit", null, 0, 0, 0);

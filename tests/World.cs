@@ -60,4 +60,23 @@ public static class World
 	}
 
 	public static string[] Texts(string panel) => Panel(panel).GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+
+	/// <summary>Places the player (when stand is given) and points the camera at target.</summary>
+	public static Player LookAt(Vector3 target, Vector3? stand = null)
+	{
+		Player p = Find<Player>();
+		if (stand != null) p.transform.position = stand.Value;
+		Vector3 d = target - p.transform.Find("SubRot/Camera").position;
+		Find<CamControl>().SetRot(new Vector3(-(float)System.Math.Asin(d.y / d.magnitude) * Mathf.Rad2Deg, (float)System.Math.Atan2(d.x, d.z) * Mathf.Rad2Deg, 0));
+		Run(1 / 60f);
+		return p;
+	}
+
+	public static void Hold(string button, float seconds)
+	{
+		Input.SetButton(button, true);
+		Run(seconds);
+		Input.SetButton(button, false);
+		Run(1 / 60f);
+	}
 }

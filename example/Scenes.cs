@@ -307,11 +307,11 @@ public static class Scenes
 		yh.mc = handle.GetComponent<MeshCollider>();
 		Custom(handle).shaker = handle.AddComponent<ManipShaker>();
 		handle.GetComponent<ManipShaker>().eventTriggeredOnTouch = "HatchTouch";
-		Prox(T(hatch), pt, "YellowModeOn", "YellowModeOff", true);
+		Prox(T(hatch), pt, "YellowModeOn", "YellowModeOff", true).transform.localPosition = new Vector3(0, 0, -2.5f);
 		l.yellowHatch = yh;
 
 		// clues
-		float[] cluePos = { -1, 0.1f, 1.5f, 5, 1, -29, 6, 1, -29, -26, 1, 17, 3, 1, -5, -109, 1, -28, -20, 3.5f, 4, 4, 1, 9, 3, -5, 10, 6, -5, 10 };
+		float[] cluePos = { -1, 0.1f, 1.5f, 5, 1, -29, 6, 1, -29, -26, 1, 17, 8, 1, -17, -109, 1, -28, -20, 3.5f, 4, 4, 1, 9, 3, -5, 10, 6, -5, 10 };
 		string[] clueEvents = { "", "", "SecondClue", "", "CaveCluePickedUp", "", "", "Clue8Grabbed", "", "" };
 		for (int i = 0; i < 10; i++) l.clues.Add(MakeClue("clue" + i, cluePos[i * 3], cluePos[i * 3 + 1], cluePos[i * 3 + 2], clueEvents[i]));
 
@@ -382,7 +382,7 @@ public static class Scenes
 		Transform sub = T(Make("sub", T(red)));
 		for (int i = 0; i < 14; i++)
 		{
-			GameObject rl = Make("redLight" + i, sub, (i % 7) * 2 - 6, 0, (i / 7) * 3, "Top");
+			GameObject rl = Make("redLight" + i, sub, (i % 7) * 4 - 12, 0, (i / 7) * 4, "Top");
 			SS(rl, 4);
 			rl.AddComponent<RedLight2>();
 			Make("bound", T(rl)).transform.localScale = new Vector3(4, 2, 1);
@@ -429,7 +429,7 @@ public static class Scenes
 			for (int o = 0; o < 8; o++) SS(Make("octant" + o, T(cube)), 2);
 			for (int b = 0; b < 4; b++)
 			{
-				GameObject button = Manip(Make("button" + b, T(cube), 0, 0, -0.6f), "Button", true);
+				GameObject button = Manip(Make("button" + b, T(cube), b % 2 * (2 - b) * 0.6f, 0, (b - 1) % 2 * 0.6f), "Button", true);
 				button.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
 				SS(button, 2);
 				button.AddComponent<SunCubeButton>().whichButton = b;

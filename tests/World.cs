@@ -79,4 +79,13 @@ public static class World
 		Input.SetButton(button, false);
 		Run(1 / 60f);
 	}
+
+	/// <summary>Looks at the named object (standing at stand when given) and holds Manip on it.</summary>
+	public static void Use(string name, Vector3? stand = null, float hold = 0.1f)
+	{
+		LookAt(Named(name).transform.position, stand);
+		Hold("Manip", hold);
+	}
+
+	public static int State(string name) => Named(name).GetComponent<StateSwitcher>().state;
 }

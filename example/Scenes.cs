@@ -495,6 +495,7 @@ public static class Scenes
 		over.AddComponent<Light>();
 		Overlight ol = over.AddComponent<Overlight>();
 		ol.raisedLoc = T(Make("raisedLoc", at, 0, 10, 0));
+		ol.raisedLoc.localEulerAngles = new Vector3(30, 0, 0);
 		ol.sunfallLoc = T(Make("sunfallLoc", at, 0, 8, -5));
 		apse.light = ol;
 		GameObject elevator = Make("elevator", at, 2, 0, 0, "Top");
@@ -526,7 +527,7 @@ public static class Scenes
 			st.customTop = true;
 			st.GetComponent<BoxCollider>().enabled = true;
 		}
-		l.board = MakeItem(Make("board", T(th), 0, 2, 0), "Board");
+		l.board = MakeItem(Make("board", T(th), 0, 3.5f, 0), "Board");
 		l.board.active = false;
 		topHeavy.boardItem = l.board;
 		topHeavy.boardHole = l.jamb0;
@@ -562,7 +563,11 @@ public static class Scenes
 		Receptacle r = g.AddComponent<Receptacle>();
 		r.unlockCombo = combo;
 		r.EventTriggered = evt;
-		for (int i = 0; i < 4; i++) r.holes.Add(MakeHole(Make("hole" + i, T(g), -0.75f + 0.5f * i, 1, 0), "Receptacle"));
+		for (int i = 0; i < 4; i++)
+		{
+			r.holes.Add(MakeHole(Make("hole" + i, T(g), -0.75f + 0.5f * i, 1, 0), "Receptacle"));
+			r.holes[i].transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+		}
 		return r;
 	}
 }

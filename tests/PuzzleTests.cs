@@ -164,3 +164,256 @@ public class PuzzleTests
 		Assert.Equal(1, World.State("BColorButton"));
 	}
 }
+
+public class StoryTests
+{
+	static Player Play(int milestone)
+	{
+		World.Start(2, GameMaster.Beginning.Milestone, milestone);
+		World.Run(8f);
+		return World.Find<Player>();
+	}
+
+	static void Take(string item, Vector3 stand)
+	{
+		World.Use(item, stand, 0.8f);
+		World.Run(1f);
+		Assert.Equal(item, World.Find<Player>().heldItem.name);
+	}
+
+	static void PutInto(Transform hole, Vector3 stand)
+	{
+		World.LookAt(hole.position, stand);
+		World.Run(0.3f);
+		World.Hold("Manip", 0.1f);
+		World.Run(1f);
+		Assert.Null(World.Find<Player>().heldItem);
+	}
+
+	static void Podium(string button)
+	{
+		World.Use(button, new Vector3(-19.5f, 2.5f, 1));
+		World.Run(1.2f);
+	}
+
+	/// <summary>In detail view, presses the button facing the camera and turns the cube a quarter, four times.</summary>
+	static void ActivateHeld()
+	{
+		World.Press("Detail");
+		World.Run(0.6f);
+		for (int b = 0; b < 4; b++)
+		{
+			World.Hold("Manip", 0.1f);
+			Input.SetAxis("Mouse X", 1);
+			World.Run(1f);
+			Input.SetAxis("Mouse X", 0);
+			World.Run(1 / 60f);
+		}
+		World.Press("Detail");
+		World.Run(0.6f);
+	}
+
+	static readonly string[] Cubes = { "GreenSunCube", "BlueSunCube", "YellowSunCube", "RedSunCube" };
+
+	[Fact]
+	public void HutDoorUnlocksInBlueModeOpensDropsTheCubesAndRelocksOnGathering()
+	{
+		Play(7);
+		World.Use("door", new Vector3(-1, 0, -3));
+		World.Run(1.5f);
+		Assert.Equal(0, World.State("hutDoor"));
+		Podium("YColorButton");
+		World.Run(1f);
+		Podium("BColorButton");
+		World.Use("door", new Vector3(-1, 0, -3));
+		World.Run(1.5f);
+		Assert.Equal(2, World.State("hutDoor"));
+		Assert.False(World.Named("GreenSunCube") != null);
+		World.Use("door", new Vector3(-1, 0, -3), 0.8f);
+		World.Run(1.5f);
+		Assert.Equal(3, World.State("hutDoor"));
+		Assert.All(Cubes, c => Assert.NotNull(World.Named(c)));
+		for (int i = 0; i < 4; i++)
+		{
+			Take(Cubes[i], new Vector3(World.Named(Cubes[i]).transform.position.x, 0, -1));
+			PutInto(World.Named("table").transform.GetChild(i), new Vector3(2.25f + 0.5f * i, -6, 10.5f));
+		}
+		Assert.True(World.Named("table").GetComponent<Receptacle>().unlocked);
+		Assert.Equal(0, World.State("hutDoor"));
+		Assert.Equal("Button", World.Named("door").tag);
+		Assert.Empty(World.Errors);
+	}
+
+	[Fact]
+	public void SunCubeButtonsInDetailOpenTheOctantsAndActivateTheCube()
+	{
+		Play(8);
+		bool fired = false;
+		Events.StartListening("Green SunCube Activated", () => fired = true);
+		Take("GreenSunCube", new Vector3(-1.6f, 0, -1));
+		ActivateHeld();
+		World.Run(1.5f);
+		SunCube cube = World.Named("GreenSunCube").GetComponent<SunCube>();
+		Assert.All(cube.octrantList, o => Assert.Equal(1, o.state));
+		Assert.True(cube.activated && fired);
+		Assert.Equal("Activated Green SunCube", cube.GetComponent<Item>().niceName);
+		Assert.True(cube.transform.GetChild(0).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BasementUnlocksWithTheFourActivatedCubesOpensTheHatchAndReopensTheHut()
+	{
+		Play(9);
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "basementAmbo" && a.isPlaying);
+		World.Use("handle", new Vector3(1, -6, 12.5f));
+		World.Run(1.5f);
+		Assert.Equal(0, World.State("basementHatch"));
+		for (int i = 0; i < 4; i++)
+		{
+			Take(Cubes[i], new Vector3(2.25f + 0.5f * i, -6, 10.5f));
+			ActivateHeld();
+			PutInto(World.Named("baseRec").transform.GetChild(i), new Vector3(5.25f + 0.5f * i, -6, 6.5f));
+		}
+		Assert.True(World.Named("baseRec").GetComponent<Receptacle>().unlocked);
+		World.Run(2f);
+		Assert.Equal(2, World.State("basementHatch"));
+		Assert.Equal(3, World.State("hutDoor"));
+		Assert.Equal(3, World.State("fox"));
+		Assert.True(World.Named("towerLever").transform.GetChild(0).GetComponent<BoxCollider>().enabled);
+		Assert.Empty(World.Errors);
+	}
+
+	[Fact]
+	public void TowerLeverRaisesTheTowerAndTheCubesInOrderUnlockIt()
+	{
+		Play(10);
+		World.Use("towerLever", new Vector3(20, 0, 9.5f));
+		World.Run(1.5f);
+		Assert.Equal(1, World.State("towerRec"));
+		int[] order = { 1, 0, 3, 2 };
+		for (int i = 0; i < 4; i++)
+		{
+			Take(Cubes[order[i]], new Vector3(5.25f + 0.5f * order[i], -6, 6.5f));
+			PutInto(World.Named("towerRec").transform.GetChild(i), new Vector3(21.25f + 0.5f * i, 0, 6.5f));
+		}
+		Receptacle tower = World.Named("towerRec").GetComponent<Receptacle>();
+		Assert.True(tower.unlocked);
+		Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
+		Assert.False(tower.unlocked);
+		Assert.Empty(World.Errors);
+	}
+
+	[Fact]
+	public void ApseJamsActivatesRaisesLowersAndCarriesThePlayer()
+	{
+		Player p = Play(11);
+		Apse apse = World.Find<Apse>();
+		Assert.Equal(Apse.State.Open, apse.state);
+		p.transform.position = new Vector3(37, 0, 30);
+		World.Run(1.5f);
+		Assert.Equal(2, World.State("topHeavy"));
+		Assert.True(apse.apseJambs.jammed);
+		Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
+		Assert.Equal(Apse.State.ClosedDoorJammed, apse.state);
+		Assert.Equal(1, apse.doorSS.state);
+		PutInto(World.Named("apseFloor").transform, new Vector3(30, 0, 33.5f));
+		Assert.Equal(1, World.State("floorNiche"));
+		World.Run(2.5f);
+		World.Use("buttonUp", new Vector3(32, 0, 31.5f));
+		World.Run(11f);
+		Assert.Equal(1, World.State("Apse"));
+		Assert.Equal(2, apse.apsegrafSS.state);
+		Assert.Equal(1, apse.guardRailSS.state);
+		Assert.Equal(Apse.State.Open, apse.state);
+		Assert.True(Quaternion.Dot(apse.light.transform.rotation, apse.light.raisedLoc.rotation) > 0.9999f);
+		World.Use("buttonDown", new Vector3(32, 0, 31.5f));
+		World.Run(6f);
+		Assert.Equal(2, World.State("Apse"));
+		Assert.Equal(1, apse.apsegrafSS.state);
+		Assert.Equal(2, apse.guardRailSS.state);
+		Transform rig = p.transform.parent;
+		p.transform.position = World.Named("platform").transform.position;
+		World.Run(0.1f);
+		Assert.Same(World.Named("platform").transform, p.transform.parent);
+		p.transform.position = new Vector3(30, 0, 36);
+		World.Run(0.1f);
+		Assert.Same(rig, p.transform.parent);
+		Assert.Empty(World.Errors);
+	}
+}
+
+public class PieceRuleTests
+{
+	[Fact]
+	public void StateSwitcherDropsARepeatSnapsWithNoPlayAndStayKeepsTheStateBelow()
+	{
+		World.Start(2, GameMaster.Beginning.Milestone, 0);
+		World.Run(2f);
+		StateSwitcher ss = World.Named("hatch").GetComponent<StateSwitcher>();
+		ss.SwitchState(1);
+		ss.SwitchState(1);
+		World.Run(1.1f);
+		Assert.False(ss.chewing);
+		ss.SwitchState(2, StateSwitcher.How.Stay);
+		Assert.Equal(1, ss.state);
+		World.Run(1.1f);
+		ss.SwitchState(2, StateSwitcher.How.NoPlay);
+		Assert.Equal(2, ss.state);
+		Animation anim = ss.GetComponent<Animation>();
+		Assert.Equal(1f, anim["s2"].time);
+		Assert.Equal(0f, anim["s2"].speed);
+		Assert.False(anim["s2"].enabled);
+	}
+
+	[Fact]
+	public void ProximityGlowsOnlyInItsColourModeAndInsideItsRange()
+	{
+		World.Start(2, GameMaster.Beginning.Milestone, 0);
+		World.Run(1f);
+		Proximity prox = World.Named("GreenButtonBox").GetComponentInChildren<Proximity>();
+		Player p = World.Find<Player>();
+		p.transform.position = new Vector3(3.2f, 0, -3);
+		World.Run(0.1f);
+		Assert.False(prox.active || prox.close);
+		Events.TriggerEvent("GreenModeOn");
+		World.Run(0.1f);
+		Assert.True(prox.close);
+		p.transform.position = new Vector3(3.2f, 0, 0);
+		World.Run(0.1f);
+		Assert.Equal(1 - (Vector3.Distance(prox.transform.position, p.transform.position) - 3) / 2, prox.perc, 3);
+		Assert.True(prox.close);
+		p.transform.position = new Vector3(3.2f, 0, 1.5f);
+		World.Run(0.1f);
+		Assert.False(prox.close);
+		Assert.Equal(0f, prox.ren.material.GetColor("_EmissionColor").g);
+		p.transform.position = new Vector3(3.2f, 0, -3);
+		Events.TriggerEvent("GreenModeOff");
+		World.Run(0.1f);
+		Assert.False(prox.active || prox.close);
+	}
+
+	[Fact]
+	public void SimpleManipStepsBelowFiresAtAndIgnoresAboveItsState()
+	{
+		World.Start(2, GameMaster.Beginning.Milestone, 0);
+		World.Run(8f);
+		SimpleManip lever = World.Named("lever").GetComponent<SimpleManip>();
+		StateSwitcher ss = World.Named("anchorLever").GetComponent<StateSwitcher>();
+		lever.fromStateTriggered = 1;
+		lever.disablingEvent = "";
+		int fired = 0;
+		Events.StartListening("AnchorLeverPushed", () => fired++);
+		World.Use("lever", new Vector3(-27.5f, 0, 17.5f));
+		World.Run(1.5f);
+		Assert.Equal((1, 0), (ss.state, fired));
+		lever.fromStateTriggered = 0;
+		ss.state = 0;
+		World.Use("lever");
+		World.Run(1.5f);
+		Assert.Equal((1, 1), (ss.state, fired));
+		World.Use("lever");
+		World.Run(1.5f);
+		Assert.Equal((1, 1), (ss.state, fired));
+		Assert.True(lever.active);
+	}
+}

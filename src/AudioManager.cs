@@ -113,8 +113,9 @@ public class AudioManager : MonoBehaviour
         MakeSourceMusic(nT);
         am.curTrackName = nT;
 
-        // The next shuffle fires after the length of music[0]'s clip.
-        trackCo = StartCoroutine(ShuffleWhenDone());
+        // The next shuffle fires after the length of music[0]'s clip; with music off there is none.
+        if (am.music[0] != null)
+            trackCo = StartCoroutine(ShuffleWhenDone());
     }
 
     public void StartMusic2 ()

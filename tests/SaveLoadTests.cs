@@ -7,12 +7,6 @@ using Xunit;
 
 public class SaveLoadTests
 {
-	static PlayerData ReadSave()
-	{
-		using FileStream f = File.OpenRead(Saver.FilePath());
-		return (PlayerData)new BinaryFormatter { Binder = new PlayerDataBinder() }.Deserialize(f);
-	}
-
 	static readonly Vector3[] Poses = { new Vector3(0, 0, 0), new Vector3(-0.6f, 0, 3.8f), new Vector3(5.6f, 0, -27.5f), new Vector3(-27.5f, 0, 18.4f),
 		new Vector3(3.2f, 0, -2), new Vector3(-110, 0, -30), new Vector3(-21.5f, 3.05f, 3.1f), new Vector3(3, 0, 7), new Vector3(-1, 0, -3.5f),
 		new Vector3(3, -6, 12), new Vector3(6, -6, 8), new Vector3(20.5f, 0, 6.1f), new Vector3(30, 1.2f, 33.2f), new Vector3(30, 1.2f, 33.2f) };
@@ -36,7 +30,7 @@ public class SaveLoadTests
 	public void BeginModesStartTheGameAsTheInspectorSays()
 	{
 		World.Start(2);
-		Assert.Equal(0, ReadSave().progress);
+		Assert.Equal(0, World.Saved().progress);
 		Assert.Equal(new Vector3(0, 0, 8), World.Find<Player>().transform.position);
 
 		Saver.SaveDat(3, 0f);
@@ -50,7 +44,7 @@ public class SaveLoadTests
 		Assert.Equal(Poses[3], World.Find<Player>().transform.position);
 
 		World.Start(2, GameMaster.Beginning.NewGame, keepData: true);
-		Assert.Equal(3, ReadSave().progress);
+		Assert.Equal(3, World.Saved().progress);
 		Assert.Equal(new Vector3(0, 0, 8), World.Find<Player>().transform.position);
 
 		World.Start(2, GameMaster.Beginning.Milestone, 2, keepData: true);
@@ -80,8 +74,8 @@ public class SaveLoadTests
 		for (int k = 1; k <= 13; k++)
 		{
 			Events.TriggerEvent(events[k - 1]);
-			Assert.Equal(k == 13 ? 12 : k, ReadSave().progress);
-			Assert.Equal(World.Find<Timer>().GetTimer(), ReadSave().timer);
+			Assert.Equal(k == 13 ? 12 : k, World.Saved().progress);
+			Assert.Equal(World.Find<Timer>().GetTimer(), World.Saved().timer);
 			Assert.Equal(World.Find<Timer>().GetTimerString(), PlayerPrefs.GetString("StringTime"));
 			World.Run(1.6f);
 			Assert.Equal(k < 13, World.Panel("Save") != null);
@@ -132,11 +126,11 @@ public class SaveLoadTests
 		World.Start(2, keepData: true);
 		World.Run(5f);
 		Events.TriggerEvent("FarPylonOpened");
-		Assert.Equal(5, ReadSave().progress);
+		Assert.Equal(5, World.Saved().progress);
 		Events.TriggerEvent("RedModeOn");
-		Assert.Equal(6, ReadSave().progress);
+		Assert.Equal(6, World.Saved().progress);
 		Saver.SaveDat(5, 0f);
 		Events.TriggerEvent("RedModeOn");
-		Assert.Equal(5, ReadSave().progress);
+		Assert.Equal(5, World.Saved().progress);
 	}
 }

@@ -88,4 +88,11 @@ public static class World
 	}
 
 	public static int State(string name) => Named(name).GetComponent<StateSwitcher>().state;
+
+	/// <summary>The save file, read as the Loader reads it.</summary>
+	public static PlayerData Saved()
+	{
+		using FileStream f = File.OpenRead(Saver.FilePath());
+		return (PlayerData)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new PlayerDataBinder() }.Deserialize(f);
+	}
 }

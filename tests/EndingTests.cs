@@ -5,13 +5,6 @@ using Xunit;
 
 public class EndingTests
 {
-	static Player Play(int milestone)
-	{
-		World.Start(2, GameMaster.Beginning.Milestone, milestone);
-		World.Run(8f);
-		return World.Find<Player>();
-	}
-
 	static AudioSource Music => Object.FindObjectsOfType<AudioSource>().FirstOrDefault(a => a.clip.length == 120f);
 
 	static void PauseClick(int index)
@@ -24,11 +17,7 @@ public class EndingTests
 
 	static void SunCode()
 	{
-		foreach (char c in "YBYGYRRB")
-		{
-			World.Use(c + "ColorButton", new Vector3(-19.5f, 2.5f, 1));
-			World.Run(1.2f);
-		}
+		foreach (char c in "YBYGYRRB") World.Podium(c + "ColorButton");
 	}
 
 	[Fact]
@@ -56,7 +45,7 @@ public class EndingTests
 		Assert.Equal(new Vector3(5.6f, 0, -27.5f), World.Find<Player>().transform.position);
 		PauseClick(3);
 		Assert.Equal(1, Host.scene);
-		Play(3);
+		World.Play(3);
 		PauseClick(4);
 		Assert.True(Host.quitRequested);
 	}
@@ -64,7 +53,7 @@ public class EndingTests
 	[Fact]
 	public void MusicShufflesWithoutRepeatsEffectsEndWithTheirClipAndFadesRemoveTheSource()
 	{
-		Play(3);
+		World.Play(3);
 		List<string> tracks = new List<string> { Music.clip.name };
 		for (int i = 0; i < 3; i++)
 		{
@@ -117,7 +106,7 @@ public class EndingTests
 	[Fact]
 	public void StoryEventsTurnTheCameraToTheirPlaceOnce()
 	{
-		Play(0);
+		World.Play(0);
 		Transform cam = World.Find<Camera>().transform;
 		Transform looks = World.Named("LookLocs").transform;
 		(string evt, int look)[] turns = { ("AnchorLeverPushed", 0), ("GreenModeOn", 1), ("RedModeOn", 3), ("DoneWithRedLights", 2), ("BlueModeOn", 8),
@@ -138,7 +127,7 @@ public class EndingTests
 	[Fact]
 	public void SunCodeDropsTheSunDimsTheLightThroughTheModesAndTriplesTheRanges()
 	{
-		Play(8);
+		World.Play(8);
 		List<string> modes = new List<string>();
 		foreach (string m in new[] { "YellowModeOn", "BlueModeOn", "GreenModeOn", "RedModeOn" })
 			Events.StartListening(m, () => modes.Add(m));

@@ -1,21 +1,12 @@
-using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class PlayerTests
 {
-	static Player Play(int milestone)
-	{
-		World.Start(2, GameMaster.Beginning.Milestone, milestone);
-		World.Run(8f);
-		return World.Find<Player>();
-	}
-
 	[Fact]
 	public void LookIsHeldInItsLimitsWalkRunWrapAndZoom()
 	{
-		Player p = Play(1);
+		Player p = World.Play(1);
 		Input.SetAxis("Mouse Y", 5);
 		World.Run(1f);
 		Assert.Equal(-80f, p.pitch);
@@ -51,7 +42,7 @@ public class PlayerTests
 	[Fact]
 	public void ItemShakesComesToHandTurnsInDetailAndIsThrownOnDrop()
 	{
-		Player p = Play(8);
+		Player p = World.Play(8);
 		Transform cube = World.Named("GreenSunCube").transform;
 		Vector3 rest = cube.localPosition;
 		World.LookAt(cube.position, new Vector3(-1.6f, 0, -1));
@@ -88,7 +79,7 @@ public class PlayerTests
 	[Fact]
 	public void CluesAreTakenStowedFannedFocusedTakenOutAndHidden()
 	{
-		Player p = Play(1);
+		Player p = World.Play(1);
 		World.LookAt(new Vector3(5, 1, -29), new Vector3(5.2f, 0, -27.5f));
 		World.Press("Manip");
 		World.Run(1f);
@@ -120,19 +111,11 @@ public class PlayerTests
 		Assert.Empty(World.Errors);
 	}
 
-	static void Take(Player p, string item, Vector3 stand)
-	{
-		World.LookAt(World.Named(item).transform.position, stand);
-		World.Hold("Manip", 0.8f);
-		World.Run(1f);
-		Assert.Equal(item, p.heldItem.name);
-	}
-
 	[Fact]
 	public void HeldItemsGoIntoHolesThatTriggerTheirPieceOrThrowANogoOut()
 	{
-		Player p = Play(4);
-		Take(p, "key", new Vector3(2.6f, 0, -2.5f));
+		Player p = World.Play(4);
+		World.Take("key", new Vector3(2.6f, 0, -2.5f));
 		World.LookAt(new Vector3(-108, 1, -30), new Vector3(-110, 0, -30));
 		World.Run(0.5f);
 		World.Press("Manip");
@@ -141,10 +124,10 @@ public class PlayerTests
 		Assert.Equal("key", World.Named("keyhole").GetComponent<Hole>().heldItem.name);
 		Assert.Equal(1, World.Named("FarPylon").GetComponent<StateSwitcher>().state);
 
-		p = Play(11);
+		p = World.Play(11);
 		Receptacle tower = World.Named("towerRec").GetComponent<Receptacle>();
 		Assert.True(tower.unlocked);
-		Take(p, "RedSunCube", new Vector3(22.25f, 0, 6.5f));
+		World.Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
 		Assert.False(tower.unlocked);
 		Assert.Equal(Apse.State.Closed, World.Find<Apse>().state);
 		World.LookAt(World.Named("towerRec").transform.GetChild(2).position);
@@ -153,7 +136,7 @@ public class PlayerTests
 		Assert.True(tower.unlocked);
 		Assert.Equal(Apse.State.Open, World.Find<Apse>().state);
 
-		Take(p, "plank", new Vector3(27, 0, 28.5f));
+		World.Take("plank", new Vector3(27, 0, 28.5f));
 		World.LookAt(new Vector3(27, 1.5f, 30));
 		World.Press("Manip");
 		World.Run(0.6f);
@@ -169,7 +152,7 @@ public class PlayerTests
 	[Fact]
 	public void HatchTouchesShowTheHintAndTheFirstCubeHoldAfterClueEightShowsTheCloseUp()
 	{
-		Player p = Play(0);
+		Player p = World.Play(0);
 		World.LookAt(new Vector3(-1, 0.2f, 2), new Vector3(-1, 0, 4));
 		World.Press("Manip");
 		World.Press("Manip");
@@ -178,7 +161,7 @@ public class PlayerTests
 		World.Run(0.6f);
 		Assert.NotNull(World.Panel("M0"));
 
-		p = Play(0);
+		p = World.Play(0);
 		World.LookAt(new Vector3(-1, 0.2f, 2), new Vector3(-1, 0, 4));
 		World.Press("Manip");
 		Input.SetAxis("Vertical", 0);
@@ -187,8 +170,8 @@ public class PlayerTests
 		World.Run(1f);
 		Assert.Null(World.Panel("M0"));
 
-		p = Play(8);
-		Take(p, "GreenSunCube", new Vector3(-1.6f, 0, -1));
+		p = World.Play(8);
+		World.Take("GreenSunCube", new Vector3(-1.6f, 0, -1));
 		World.Press("Drop");
 		World.LookAt(new Vector3(4, 1, 9), new Vector3(4, 0, 7.5f));
 		World.Press("Manip");
@@ -196,7 +179,7 @@ public class PlayerTests
 		World.Press("Drop");
 		World.Run(1f);
 		Assert.Null(World.Panel("M1"));
-		Take(p, "BlueSunCube", new Vector3(-1.2f, 0, -1));
+		World.Take("BlueSunCube", new Vector3(-1.2f, 0, -1));
 		World.Run(1f);
 		Assert.NotNull(World.Panel("M1"));
 		Assert.Equal("", World.Named("BlueSunCube").GetComponent<Item>().EventTriggeredOnFirstHold);
@@ -206,8 +189,8 @@ public class PlayerTests
 	[Fact]
 	public void HoldRulesSizeClickOnHeldItemBlockerAndWrongItem()
 	{
-		Player p = Play(8);
-		Take(p, "plank", new Vector3(27, 0, 28.5f));
+		Player p = World.Play(8);
+		World.Take("plank", new Vector3(27, 0, 28.5f));
 		World.LookAt(World.Named("hole0").transform.position, new Vector3(1.25f, -6, 8));
 		World.Press("Manip");
 		World.Run(1f);
@@ -223,7 +206,7 @@ public class PlayerTests
 		Assert.Null(p.heldItem);
 		p.FPS_mouse = true;
 
-		Take(p, "GreenSunCube", new Vector3(-1.6f, 0, -1));
+		World.Take("GreenSunCube", new Vector3(-1.6f, 0, -1));
 		Transform hole = World.Named("baseRec").transform.GetChild(0);
 		World.LookAt(hole.position, new Vector3(5.25f, -6, 6.5f));
 		World.Press("Manip");

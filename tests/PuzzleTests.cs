@@ -4,13 +4,6 @@ using Xunit;
 
 public class PuzzleTests
 {
-	static Player Play(int milestone)
-	{
-		World.Start(2, GameMaster.Beginning.Milestone, milestone);
-		World.Run(8f);
-		return World.Find<Player>();
-	}
-
 	static int Fox => World.State("fox");
 
 	static void StepInto(string trigger)
@@ -52,7 +45,7 @@ public class PuzzleTests
 	[Fact]
 	public void YellowHatchOpensNearInYellowModeAndNudgesFar()
 	{
-		Play(0);
+		World.Play(0);
 		World.Use("handle", new Vector3(-1, 0, 5), 0.8f);
 		World.Run(1.5f);
 		Assert.Equal(0, World.State("hatch"));
@@ -65,7 +58,7 @@ public class PuzzleTests
 	[Fact]
 	public void LeverSteppsOnceAndTheSheathWaitsForTheGreenButton()
 	{
-		Play(0);
+		World.Play(0);
 		World.Use("lever", new Vector3(-27.5f, 0, 17.5f));
 		World.Run(1.5f);
 		Assert.Equal(1, World.State("anchorLever"));
@@ -78,20 +71,14 @@ public class PuzzleTests
 		Assert.Equal(1, World.State("sheathTop"));
 	}
 
-	static void Podium(string button)
-	{
-		World.Use(button, new Vector3(-19.5f, 2.5f, 1));
-		World.Run(1.2f);
-	}
-
 	[Fact]
 	public void GreenButtonIsPressedOnlyNearInGreenMode()
 	{
-		Play(3);
+		World.Play(3);
 		World.Use("GreenButtonBox", new Vector3(3.2f, 0, -2));
 		World.Run(1.5f);
 		Assert.Equal(0, World.State("GreenButtonBox"));
-		Podium("GColorButton");
+		World.Podium("GColorButton");
 		World.Use("GreenButtonBox", new Vector3(3.2f, 0, -2));
 		World.Run(1.5f);
 		Assert.Equal(2, World.State("GreenButtonBox"));
@@ -101,7 +88,7 @@ public class PuzzleTests
 	[Fact]
 	public void PylonSwitchLightsTheRedLightOnceTheKeyOpenedIt()
 	{
-		Play(5);
+		World.Play(5);
 		World.Run(1f);
 		Assert.Equal(1, World.State("FarPylon"));
 		World.Use("pylonSwitch", new Vector3(-110, 0, -30));
@@ -114,9 +101,9 @@ public class PuzzleTests
 	[Fact]
 	public void PodiumButtonsGlowInTurnColourTheSunAndTheCodeFiresSunCode()
 	{
-		Play(8);
+		World.Play(8);
 		ColorSunControl sun = World.Find<ColorSunControl>();
-		Podium("GColorButton");
+		World.Podium("GColorButton");
 		Assert.Equal(2, World.State("GColorButton"));
 		Assert.Equal(1, World.State("BColorButton"));
 		Assert.Equal(ColorSunControl.StarColor.Green, sun.starColor);
@@ -126,7 +113,7 @@ public class PuzzleTests
 		string presses = "YBGYBYGYRRB";
 		for (int i = 0; i < presses.Length; i++)
 		{
-			Podium(presses[i] + "ColorButton");
+			World.Podium(presses[i] + "ColorButton");
 			Assert.Equal(i == presses.Length - 1, fired);
 		}
 		Assert.Equal(2, World.State("BColorButton"));
@@ -136,13 +123,13 @@ public class PuzzleTests
 	[Fact]
 	public void RedLightsFadeWithRedModeAndFourteenNearCatchesFinishThem()
 	{
-		Play(6);
+		World.Play(6);
 		Transform sub = World.Named("RedLights").transform.GetChild(0);
 		Assert.True(sub.gameObject.activeSelf);
-		Podium("YColorButton");
+		World.Podium("YColorButton");
 		World.Run(3.5f);
 		Assert.All(sub.Cast<Transform>(), t => Assert.False(t.gameObject.activeSelf));
-		Podium("RColorButton");
+		World.Podium("RColorButton");
 		World.Run(3.5f);
 		Assert.All(sub.Cast<Transform>(), t => Assert.True(t.gameObject.activeSelf));
 		bool all = false;
@@ -158,7 +145,7 @@ public class PuzzleTests
 		Assert.True(all);
 		World.Run(4.5f);
 		Assert.Equal(0, sub.childCount);
-		Podium("YColorButton");
+		World.Podium("YColorButton");
 		World.Run(1.5f);
 		Assert.False(sub.gameObject.activeSelf);
 		Assert.Equal(1, World.State("BColorButton"));
@@ -167,20 +154,6 @@ public class PuzzleTests
 
 public class StoryTests
 {
-	static Player Play(int milestone)
-	{
-		World.Start(2, GameMaster.Beginning.Milestone, milestone);
-		World.Run(8f);
-		return World.Find<Player>();
-	}
-
-	static void Take(string item, Vector3 stand)
-	{
-		World.Use(item, stand, 0.8f);
-		World.Run(1f);
-		Assert.Equal(item, World.Find<Player>().heldItem.name);
-	}
-
 	static void PutInto(Transform hole, Vector3 stand)
 	{
 		World.LookAt(hole.position, stand);
@@ -188,12 +161,6 @@ public class StoryTests
 		World.Hold("Manip", 0.1f);
 		World.Run(1f);
 		Assert.Null(World.Find<Player>().heldItem);
-	}
-
-	static void Podium(string button)
-	{
-		World.Use(button, new Vector3(-19.5f, 2.5f, 1));
-		World.Run(1.2f);
 	}
 
 	/// <summary>In detail view, presses the button facing the camera and turns the cube a quarter, four times.</summary>
@@ -218,13 +185,13 @@ public class StoryTests
 	[Fact]
 	public void HutDoorUnlocksInBlueModeOpensDropsTheCubesAndRelocksOnGathering()
 	{
-		Play(7);
+		World.Play(7);
 		World.Use("door", new Vector3(-1, 0, -3));
 		World.Run(1.5f);
 		Assert.Equal(0, World.State("hutDoor"));
-		Podium("YColorButton");
+		World.Podium("YColorButton");
 		World.Run(1f);
-		Podium("BColorButton");
+		World.Podium("BColorButton");
 		World.Use("door", new Vector3(-1, 0, -3));
 		World.Run(1.5f);
 		Assert.Equal(2, World.State("hutDoor"));
@@ -235,7 +202,7 @@ public class StoryTests
 		Assert.All(Cubes, c => Assert.NotNull(World.Named(c)));
 		for (int i = 0; i < 4; i++)
 		{
-			Take(Cubes[i], new Vector3(World.Named(Cubes[i]).transform.position.x, 0, -1));
+			World.Take(Cubes[i], new Vector3(World.Named(Cubes[i]).transform.position.x, 0, -1));
 			PutInto(World.Named("table").transform.GetChild(i), new Vector3(2.25f + 0.5f * i, -6, 10.5f));
 		}
 		Assert.True(World.Named("table").GetComponent<Receptacle>().unlocked);
@@ -247,10 +214,10 @@ public class StoryTests
 	[Fact]
 	public void SunCubeButtonsInDetailOpenTheOctantsAndActivateTheCube()
 	{
-		Play(8);
+		World.Play(8);
 		bool fired = false;
 		Events.StartListening("Green SunCube Activated", () => fired = true);
-		Take("GreenSunCube", new Vector3(-1.6f, 0, -1));
+		World.Take("GreenSunCube", new Vector3(-1.6f, 0, -1));
 		ActivateHeld();
 		World.Run(1.5f);
 		SunCube cube = World.Named("GreenSunCube").GetComponent<SunCube>();
@@ -263,14 +230,14 @@ public class StoryTests
 	[Fact]
 	public void BasementUnlocksWithTheFourActivatedCubesOpensTheHatchAndReopensTheHut()
 	{
-		Play(9);
+		World.Play(9);
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "basementAmbo" && a.isPlaying);
 		World.Use("handle", new Vector3(1, -6, 12.5f));
 		World.Run(1.5f);
 		Assert.Equal(0, World.State("basementHatch"));
 		for (int i = 0; i < 4; i++)
 		{
-			Take(Cubes[i], new Vector3(2.25f + 0.5f * i, -6, 10.5f));
+			World.Take(Cubes[i], new Vector3(2.25f + 0.5f * i, -6, 10.5f));
 			ActivateHeld();
 			PutInto(World.Named("baseRec").transform.GetChild(i), new Vector3(5.25f + 0.5f * i, -6, 6.5f));
 		}
@@ -286,19 +253,19 @@ public class StoryTests
 	[Fact]
 	public void TowerLeverRaisesTheTowerAndTheCubesInOrderUnlockIt()
 	{
-		Play(10);
+		World.Play(10);
 		World.Use("towerLever", new Vector3(20, 0, 9.5f));
 		World.Run(1.5f);
 		Assert.Equal(1, World.State("towerRec"));
 		int[] order = { 1, 0, 3, 2 };
 		for (int i = 0; i < 4; i++)
 		{
-			Take(Cubes[order[i]], new Vector3(5.25f + 0.5f * order[i], -6, 6.5f));
+			World.Take(Cubes[order[i]], new Vector3(5.25f + 0.5f * order[i], -6, 6.5f));
 			PutInto(World.Named("towerRec").transform.GetChild(i), new Vector3(21.25f + 0.5f * i, 0, 6.5f));
 		}
 		Receptacle tower = World.Named("towerRec").GetComponent<Receptacle>();
 		Assert.True(tower.unlocked);
-		Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
+		World.Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
 		Assert.False(tower.unlocked);
 		Assert.Empty(World.Errors);
 	}
@@ -306,14 +273,14 @@ public class StoryTests
 	[Fact]
 	public void ApseJamsActivatesRaisesLowersAndCarriesThePlayer()
 	{
-		Player p = Play(11);
+		Player p = World.Play(11);
 		Apse apse = World.Find<Apse>();
 		Assert.Equal(Apse.State.Open, apse.state);
 		p.transform.position = new Vector3(37, 0, 30);
 		World.Run(1.5f);
 		Assert.Equal(2, World.State("topHeavy"));
 		Assert.True(apse.apseJambs.jammed);
-		Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
+		World.Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
 		Assert.Equal(Apse.State.ClosedDoorJammed, apse.state);
 		Assert.Equal(1, apse.doorSS.state);
 		PutInto(World.Named("apseFloor").transform, new Vector3(30, 0, 33.5f));

@@ -95,4 +95,27 @@ public static class World
 		using FileStream f = File.OpenRead(Saver.FilePath());
 		return (PlayerData)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new PlayerDataBinder() }.Deserialize(f);
 	}
+
+	/// <summary>Scene 2 loaded at a milestone, with control given back.</summary>
+	public static Player Play(int milestone)
+	{
+		Start(2, GameMaster.Beginning.Milestone, milestone);
+		Run(8f);
+		return Find<Player>();
+	}
+
+	/// <summary>Takes the named item to hand with a hold.</summary>
+	public static void Take(string item, Vector3 stand)
+	{
+		Use(item, stand, 0.8f);
+		Run(1f);
+		Assert.Equal(item, Find<Player>().heldItem.name);
+	}
+
+	/// <summary>Presses a colour podium button from in front of the podium.</summary>
+	public static void Podium(string button)
+	{
+		Use(button, new Vector3(-19.5f, 2.5f, 1));
+		Run(1.2f);
+	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: objects, game objects, components and transforms.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,7 +76,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
 		public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
-		public Component GetComponent(Type t) => components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
 
 		public void SetActive(bool value)
 		{
@@ -194,7 +192,7 @@ namespace UnityEngine
 			set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;

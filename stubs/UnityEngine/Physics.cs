@@ -17,7 +17,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
 		/// <summary>The transform of the Rigidbody on the collider or an ancestor, else the collider's.</summary>
 		public Transform transform
@@ -127,7 +126,7 @@ namespace UnityEngine
 				if (t >= 0 && t <= best)
 				{
 					best = t;
-					hit = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) };
+					hit = new RaycastHit { collider = c, point = ray.GetPoint(t) };
 				}
 			}
 			return hit.collider != null;

@@ -36,11 +36,10 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Shader shader;
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<int, float> floats = new Dictionary<int, float>();
 		public Vector2 mainTextureOffset;
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 		public void SetColor(string name, Color c) { colors[name] = c; }
 		public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
 		public void SetFloat(int id, float f) { floats[id] = f; }

@@ -140,7 +140,13 @@ public class EndingTests
 		Assert.False(World.Find<Overlight>().GetComponent<Light>().enabled);
 		foreach (string piece in new[] { "GreenButtonBox", "hatch", "hutDoor", "RedIndicator" })
 			Assert.Equal(new Vector2(9, 15), (Vector2)World.Named(piece).GetComponentInChildren<Proximity>().distRange);
-		World.Run(26.5f);
+		Assert.Equal(6, World.State("fox"));
+		World.Find<Player>().transform.position = World.Named("EndLeft").transform.position;
+		World.Run(0.5f);
+		Assert.Equal(7, World.State("fox"));
+		World.Run(1f);
+		Assert.Equal(6, World.State("fox"));
+		World.Run(25f);
 		Assert.NotEqual(Vector3.zero, World.Find<Camera>().transform.localPosition);
 		Assert.Empty(World.Errors);
 	}

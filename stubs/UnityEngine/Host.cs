@@ -112,7 +112,7 @@ namespace UnityEngine
 				if (Live(mb)) Awake(mb);
 		}
 
-		internal static void StopCoroutinesBelow(GameObject g)
+		internal static void StopInactiveCoroutines()
 		{
 			foreach (Coroutine co in coroutines)
 				if (!co.owner.gameObject.activeInHierarchy) co.done = true;

@@ -82,7 +82,7 @@ namespace UnityEngine
 			if (activeSelfFlag == value) return;
 			bool was = activeInHierarchy;
 			activeSelfFlag = value;
-			if (was && !activeInHierarchy) Host.StopCoroutinesBelow(this);
+			if (was && !activeInHierarchy) Host.StopInactiveCoroutines();
 			if (!was && activeInHierarchy && !Host.loading) Host.AwakeBelow(this);
 		}
 

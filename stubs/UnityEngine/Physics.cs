@@ -143,12 +143,12 @@ namespace UnityEngine
 		{
 			Collider[] all = Host.components.OfType<Collider>().Where(c => c.Live).ToArray();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			var bodies = all.Where(c => !c.isTrigger && HasBody(c)).Select(c => (c, c.WorldBounds())).ToArray();
 			foreach (Collider trig in all.Where(c => c.isTrigger))
 			{
 				var a = trig.WorldBounds();
-				foreach (Collider other in all.Where(c => !c.isTrigger && HasBody(c)))
+				foreach (var (other, b) in bodies)
 				{
-					var b = other.WorldBounds();
 					if (a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z)
 						now.Add((trig, other));
 				}

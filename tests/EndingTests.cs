@@ -23,11 +23,7 @@ public class EndingTests
 	[Fact]
 	public void PauseMenuResumesShowsInstructionsReloadsQuitsAndExits()
 	{
-		World.Start(1);
-		Saver.SaveDat(3, 0f);
-		PlayerPrefs.SetInt("Load", 1);
-		World.Start(2, keepData: true);
-		World.Run(8f);
+		World.Continue(3);
 		World.Press("Cancel");
 		World.Run(1.1f);
 		Assert.Equal(new[] { "RESUME", "INSTRUCTIONS", "RELOAD", "QUIT TO MENU", "EXIT GAME" }, World.Texts("Menu"));
@@ -154,11 +150,7 @@ public class EndingTests
 	[Fact]
 	public void WinningSavesWhitesOutPlaysTheSecondTrackAndOpensTheMenuInItsEndState()
 	{
-		World.Start(1);
-		Saver.SaveDat(8, 65f);
-		PlayerPrefs.SetInt("Load", 1);
-		World.Start(2, keepData: true);
-		World.Run(8f);
+		World.Continue(8, 65f);
 		SunCode();
 		Assert.Equal(12, World.Saved().progress);
 		World.Run(6f);

@@ -56,7 +56,7 @@ public class PuzzleTests
 	}
 
 	[Fact]
-	public void LeverSteppsOnceAndTheSheathWaitsForTheGreenButton()
+	public void LeverStepsOnceAndTheSheathWaitsForTheGreenButton()
 	{
 		World.Play(0);
 		World.Use("lever", new Vector3(-27.5f, 0, 17.5f));

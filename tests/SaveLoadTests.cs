@@ -31,10 +31,7 @@ public class SaveLoadTests
 		Assert.Equal(0, World.Saved().progress);
 		Assert.Equal(new Vector3(0, 0, 8), World.Find<Player>().transform.position);
 
-		Saver.SaveDat(3, 0f);
-		PlayerPrefs.SetInt("Load", 1);
-		World.Start(2, keepData: true);
-		World.Run(5f);
+		World.Continue(3);
 		Assert.Equal(Poses[3], World.Find<Player>().transform.position);
 
 		World.Start(2, GameMaster.Beginning.Load, keepData: true);
@@ -119,10 +116,7 @@ public class SaveLoadTests
 		Assert.Equal(0, World.Find<Player>().gg.cluesOwned);
 		Assert.False(File.Exists(Saver.FilePath()));
 
-		Saver.SaveDat(5, 0f);
-		PlayerPrefs.SetInt("Load", 1);
-		World.Start(2, keepData: true);
-		World.Run(5f);
+		World.Continue(5);
 		Events.TriggerEvent("FarPylonOpened");
 		Assert.Equal(5, World.Saved().progress);
 		Events.TriggerEvent("RedModeOn");

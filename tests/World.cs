@@ -118,4 +118,15 @@ public static class World
 		Use(button, new Vector3(-19.5f, 2.5f, 1));
 		Run(1.2f);
 	}
+
+	/// <summary>Scene 2 begun as the shipped scene begins (Default), continuing from a fresh save of the milestone.</summary>
+	public static Player Continue(int milestone, float timer = 0f)
+	{
+		Start(1);
+		Saver.SaveDat(milestone, timer);
+		PlayerPrefs.SetInt("Load", 1);
+		Start(2, keepData: true);
+		Run(8f);
+		return Find<Player>();
+	}
 }

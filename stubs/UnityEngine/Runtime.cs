@@ -72,7 +72,7 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 		internal static void Raise(string text, string stack, LogType type) => logMessageReceived?.Invoke(text, stack, type);
 
-		static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FirstPersonPuzzle");
+		static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "FirstPersonPuzzle");
 		/// <summary>Settable by the host.</summary>
 		public static string persistentDataPath
 		{

@@ -439,7 +439,7 @@ public class CanvasControl: MonoBehaviour
 		foreach (Text t in buttons) {
 			t.color = offColor;
 		}
-		whichHilited = 0;
+		whichHilited = -1;
 	}
 
 	/// <summary>

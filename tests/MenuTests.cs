@@ -37,7 +37,7 @@ public class MenuTests
 		{
 			World.Click(panel, 6);
 			World.Run(1.1f);
-			Assert.NotNull(World.Panel(panel == 3 ? "Instructions" : "About"));
+			Assert.Equal(Color.white, World.Panel(panel == 3 ? "Instructions" : "About").GetComponentInChildren<Text>().color);
 			World.Press("Cancel");
 			World.Run(1.1f);
 			Assert.NotNull(World.Panel("Menu"));

@@ -77,7 +77,7 @@ public static class Scenes
 	static Clue MakeClue(string name, float x, float y, float z, string evt = "")
 	{
 		GameObject g = Manip(Make(name, null, x, y, z), "Clue");
-		g.transform.localScale = new Vector3(0.25f, 0.35f, 0.02f);
+		g.transform.localScale = new Vector3(0.35f, 0.25f, 0.02f);
 		Clue c = g.AddComponent<Clue>();
 		c.EventTriggered = evt;
 		return c;
@@ -109,6 +109,9 @@ public static class Scenes
 			"metalOpen", "click2", "fox1", "fox2", "fox3", "hutDoorOpen", "doorShake", "metalClose", "poof", "apseActivate",
 			"sunCubeExtend", "basementAmbo", "sunBuzz", "sunBoom", "sunEndWhoosh" })
 			sounds.Add(new Sound { name = s, clip = Clip(s, 1f), loop = s == "wind" || s == "basementAmbo" || s == "sunBuzz" });
+		Sound hum = sounds.Find(s => s.name == "basementAmbo");
+		hum.space = 1;
+		hum.minMaxDist = new Vector2(2, 20);
 		am.sounds = sounds.ToArray();
 		List<Music> musics = new List<Music>();
 		foreach (string m in new[] { "fox2", "fox4", "darkStar", "fox1b", "fox1aa", "fox3" })
@@ -423,7 +426,7 @@ public static class Scenes
 			Item item = MakeItem(cube, cubeNames[i] + " SunCube");
 			item.detailManip = true;
 			SunCube sc = cube.AddComponent<SunCube>();
-			sc.c = colors[(5 - i) % 4];
+			sc.c = colors[new[] { 1, 3, 0, 2 }[i]];
 			for (int o = 0; o < 4; o++) sc.octAssociations.Add(new SunCube.OctList { olist = new[] { o * 2, o * 2 + 1 } });
 			Make("innerSun", T(cube)).AddComponent<Renderer>();
 			for (int o = 0; o < 8; o++) SS(Make("octant" + o, T(cube)), 2);
@@ -468,7 +471,16 @@ public static class Scenes
 		SS(apseGo, 3);
 		Apse apse = apseGo.AddComponent<Apse>();
 		apse.doorSS = SS(Make("door", at, 0, 1, 3), 3);
-		apse.colls = new[] { Make("collClosed", at), Make("collOpen", at), Make("collJammed", at) };
+		// Blockers where each state shuts the way: the closed shell, the back wall, the shut window side
+		string[] collNames = { "collClosed", "collOpen", "collJammed" };
+		float[] coll = { 0, 1.5f, 0.5f, 7.2f, 3, 5, 0, 1, -2, 6.4f, 2, 0.2f, -3, 1.5f, 0.5f, 1.2f, 3, 5 };
+		apse.colls = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			apse.colls[i] = Manip(Make(collNames[i], at, coll[i * 6], coll[i * 6 + 1], coll[i * 6 + 2]), "Blocker");
+			apse.colls[i].transform.localScale = new Vector3(coll[i * 6 + 3], coll[i * 6 + 4], coll[i * 6 + 5]);
+			apse.colls[i].SetActive(i == 0);
+		}
 		for (int i = 0; i < 3; i++) apse.windowSSList.Add(SS(Make("window" + i, at, -2 + 2 * i, 3, -2), 3));
 		apse.apsegrafSS = SS(Make("apsegraf", at, 0, 2, -2), 3);
 		apse.guardRailSS = SS(Make("guardRail", at, 0, 1, 2), 3);
@@ -516,6 +528,7 @@ public static class Scenes
 		pc.isTrigger = true;
 		pc.size = new Vector3(1.5f, 0.5f, 1.5f);
 		platform.AddComponent<ParentPlayer>();
+		foreach (Hole h in apse.GetComponentsInChildren<Hole>()) h.GetComponent<Collider>().enabled = false;
 		l.apse = apse;
 
 		GameObject th = Make("topHeavy", null, 36, 0, 30, "Top");
@@ -532,7 +545,7 @@ public static class Scenes
 		topHeavy.boardItem = l.board;
 		topHeavy.boardHole = l.jamb0;
 		l.topHeavy = topHeavy;
-		MakeItem(Make("plank", null, 27, 0.3f, 27), "Plank").size = 2;
+		MakeItem(Make("plank", null, 29, 0.3f, 32), "Plank").size = 2;
 
 		// sun
 		GameObject orbit = Make("sunOrbit", null, 0, 0, 0);

@@ -14,7 +14,7 @@ public class PlayerTests
 		World.Run(2f);
 		Assert.Equal(80f, p.pitch);
 		Input.SetAxis("Mouse Y", 0);
-		World.Find<CamControl>().SetRot(Vector3.zero);
+		World.Find<CamControl>().SetRot(new Vector3(60, 0, 0));
 		Input.SetAxis("Vertical", 1);
 		World.Run(1f);
 		Assert.Equal(3.8f + 5f, p.transform.position.z, 1);
@@ -95,8 +95,17 @@ public class PlayerTests
 		Input.SetAxis("Vertical", 0);
 		World.Run(0.5f);
 		Assert.True(p.gg.inventoryUp);
-		Assert.NotNull(p.gg.focusedClue);
+		Input.SetAxis("Mouse X", 1);
+		World.Run(0.2f);
+		Input.SetAxis("Mouse X", 0);
+		World.Run(0.1f);
 		Clue focused = p.gg.focusedClue;
+		Assert.NotNull(focused);
+		for (int i = 0; i < 10; i++)
+		{
+			World.Run(1 / 60f);
+			Assert.Same(focused, p.gg.focusedClue);
+		}
 		World.Press("Manip");
 		World.Run(1f);
 		Assert.Same(focused, p.heldClue);
@@ -136,8 +145,8 @@ public class PlayerTests
 		Assert.True(tower.unlocked);
 		Assert.Equal(Apse.State.Open, World.Find<Apse>().state);
 
-		World.Take("plank", new Vector3(27, 0, 28.5f));
-		World.LookAt(new Vector3(27, 1.5f, 30));
+		World.Take("plank", new Vector3(29, 0, 34));
+		World.LookAt(new Vector3(27, 1.5f, 30), new Vector3(29, 0, 30.5f));
 		World.Press("Manip");
 		World.Run(0.6f);
 		Transform plank = World.Named("plank").transform;
@@ -190,7 +199,9 @@ public class PlayerTests
 	public void HoldRulesSizeClickOnHeldItemBlockerAndWrongItem()
 	{
 		Player p = World.Play(8);
-		World.Take("plank", new Vector3(27, 0, 28.5f));
+		World.LookAt(World.Named("plank").transform.position, new Vector3(29, 0, 34));
+		Assert.False(p.CheckMouseOverManip());
+		World.Take("plank", new Vector3(29, 0, 30.5f));
 		World.LookAt(World.Named("hole0").transform.position, new Vector3(1.25f, -6, 8));
 		World.Press("Manip");
 		World.Run(1f);
@@ -213,16 +224,5 @@ public class PlayerTests
 		World.Run(1f);
 		Assert.Equal("GreenSunCube", hole.GetComponent<Hole>().heldItem.name);
 		Assert.False(World.Named("baseRec").GetComponent<Receptacle>().unlocked);
-
-		GameObject blocker = new GameObject("blocker");
-		blocker.tag = "Blocker";
-		blocker.layer = LayerMask.NameToLayer("Manip");
-		blocker.AddComponent<BoxCollider>();
-		Vector3 cube = World.Named("BlueSunCube").transform.position;
-		blocker.transform.position = cube + new Vector3(0, 0, -0.6f);
-		World.LookAt(cube, new Vector3(-1.2f, 0, -1));
-		Assert.False(p.CheckMouseOverManip());
-		Object.DestroyImmediate(blocker);
-		Assert.True(p.CheckMouseOverManip());
 	}
 }

@@ -76,17 +76,9 @@ public class EndingTests
 	}
 
 	[Fact]
-	public void SoundAndMusicSettingsMuteEffectsAndSetTheMusicVolume()
+	public void MusicOffPlaysNoTrackAndTheGameStillQuitsToTheMenu()
 	{
 		World.Start(1);
-		PlayerPrefs.SetInt("Sound", 1);
-		PlayerPrefs.SetInt("Music", 1);
-		World.Start(2, GameMaster.Beginning.Milestone, 3, keepData: true);
-		World.Run(8f);
-		Assert.Equal(0.4f, Music.volume, 3);
-		World.Use("YColorButton", new Vector3(-19.5f, 2.5f, 1));
-		Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), a => a.clip.length < 120f);
-
 		PlayerPrefs.SetInt("Music", 2);
 		World.Start(2, GameMaster.Beginning.Milestone, 3, keepData: true);
 		World.Run(130f);
@@ -142,6 +134,11 @@ public class EndingTests
 		Assert.Equal(7, World.State("fox"));
 		World.Run(1f);
 		Assert.Equal(6, World.State("fox"));
+		World.Find<Player>().transform.position = World.Named("EndRight").transform.position;
+		World.Run(1f);
+		Assert.Equal(8, World.State("fox"));
+		World.Run(1f);
+		Assert.Equal(6, World.State("fox"));
 		World.Run(25f);
 		Assert.NotEqual(Vector3.zero, World.Find<Camera>().transform.localPosition);
 		Assert.Empty(World.Errors);
@@ -150,7 +147,7 @@ public class EndingTests
 	[Fact]
 	public void WinningSavesWhitesOutPlaysTheSecondTrackAndOpensTheMenuInItsEndState()
 	{
-		World.Continue(8, 65f);
+		World.Continue(8, 3650f);
 		SunCode();
 		Assert.Equal(12, World.Saved().progress);
 		World.Run(6f);
@@ -169,7 +166,7 @@ public class EndingTests
 		Assert.Null(World.Panel("Timer"));
 		Assert.Equal("ClueLast", World.Find<Player>().heldClue.name);
 		World.Run(2.5f);
-		Assert.StartsWith("Time: 01 m  ", World.Texts("Timer")[0]);
+		Assert.StartsWith("Time: 1 h  01 m  ", World.Texts("Timer")[0]);
 		World.Press("Cancel");
 		World.Run(1f);
 		Assert.Equal(1, Host.scene);

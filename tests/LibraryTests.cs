@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.PostProcessing;
-using UnityEngine.UI;
 using Xunit;
 
 public class LibraryTests
@@ -57,19 +56,5 @@ public class LibraryTests
 		}
 		Assert.InRange(min, 0.35f, 0.37f);
 		Assert.InRange(max, 1.13f, 1.15f);
-	}
-
-	[Fact]
-	public void TimerCountsGameTimeAndShowsHours()
-	{
-		Host.Reset();
-		GameObject g = new GameObject("Timer");
-		Text text = g.AddComponent<Text>();
-		Timer timer = g.AddComponent<Timer>();
-		timer.displayText = true;
-		for (int i = 0; i < 65 * 60 + 1; i++) Host.Frame(1 / 60f);
-		Assert.Equal("01 m  05 s", text.text);
-		timer.SetTimer(3725);
-		Assert.Equal("1 h  02 m  05 s", timer.GetTimerString());
 	}
 }

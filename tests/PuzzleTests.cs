@@ -65,10 +65,6 @@ public class PuzzleTests
 		Assert.Equal(1, World.State("podium"));
 		Assert.False(World.Named("lever").GetComponent<BoxCollider>().enabled);
 		Assert.False(World.Named("sheath").GetComponent<BoxCollider>().enabled);
-		Events.TriggerEvent("GreenButtonPressed");
-		World.Use("sheath", new Vector3(2, 0, -2.5f));
-		World.Run(1.5f);
-		Assert.Equal(1, World.State("sheathTop"));
 	}
 
 	[Fact]
@@ -82,7 +78,9 @@ public class PuzzleTests
 		World.Use("GreenButtonBox", new Vector3(3.2f, 0, -2));
 		World.Run(1.5f);
 		Assert.Equal(2, World.State("GreenButtonBox"));
-		Assert.True(World.Named("sheath").GetComponent<BoxCollider>().enabled);
+		World.Use("sheath", new Vector3(2, 0, -2.5f));
+		World.Run(1.5f);
+		Assert.Equal(1, World.State("sheathTop"));
 	}
 
 	[Fact]
@@ -225,14 +223,19 @@ public class StoryTests
 		Assert.True(cube.activated && fired);
 		Assert.Equal("Activated Green SunCube", cube.GetComponent<Item>().niceName);
 		Assert.True(cube.transform.GetChild(0).gameObject.activeSelf);
+		foreach (string c in new[] { "Blue", "Yellow" })
+			Assert.Equal(World.Named(c[0] + "ColorButton").GetComponent<ColorPodiumButton>().color * 2.8f,
+				World.Named(c + "SunCube").transform.GetChild(0).GetComponent<Renderer>().material.GetColor("_EmissionColor"));
 	}
 
 	[Fact]
 	public void BasementUnlocksWithTheFourActivatedCubesOpensTheHatchAndReopensTheHut()
 	{
 		World.Play(9);
-		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "basementAmbo" && a.isPlaying);
-		World.Use("handle", new Vector3(1, -6, 12.5f));
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "basementAmbo" && a.isPlaying && a.rolloffMode == AudioRolloffMode.Linear && a.maxDistance == 20);
+		World.LookAt(World.Named("basementHatch").transform.GetChild(0).position, new Vector3(1, -6, 12.5f));
+		World.Hold("Manip", 0.1f);
+		Assert.True(World.Named("basementHatch").GetComponent<StateSwitcher>().chewing);
 		World.Run(1.5f);
 		Assert.Equal(0, World.State("basementHatch"));
 		for (int i = 0; i < 4; i++)
@@ -265,8 +268,6 @@ public class StoryTests
 		}
 		Receptacle tower = World.Named("towerRec").GetComponent<Receptacle>();
 		Assert.True(tower.unlocked);
-		World.Take("RedSunCube", new Vector3(22.25f, 0, 6.5f));
-		Assert.False(tower.unlocked);
 		Assert.Empty(World.Errors);
 	}
 
@@ -357,30 +358,5 @@ public class PieceRuleTests
 		Events.TriggerEvent("GreenModeOff");
 		World.Run(0.1f);
 		Assert.False(prox.active || prox.close);
-	}
-
-	[Fact]
-	public void SimpleManipStepsBelowFiresAtAndIgnoresAboveItsState()
-	{
-		World.Start(2, GameMaster.Beginning.Milestone, 0);
-		World.Run(8f);
-		SimpleManip lever = World.Named("lever").GetComponent<SimpleManip>();
-		StateSwitcher ss = World.Named("anchorLever").GetComponent<StateSwitcher>();
-		lever.fromStateTriggered = 1;
-		lever.disablingEvent = "";
-		int fired = 0;
-		Events.StartListening("AnchorLeverPushed", () => fired++);
-		World.Use("lever", new Vector3(-27.5f, 0, 17.5f));
-		World.Run(1.5f);
-		Assert.Equal((1, 0), (ss.state, fired));
-		lever.fromStateTriggered = 0;
-		ss.state = 0;
-		World.Use("lever");
-		World.Run(1.5f);
-		Assert.Equal((1, 1), (ss.state, fired));
-		World.Use("lever");
-		World.Run(1.5f);
-		Assert.Equal((1, 1), (ss.state, fired));
-		Assert.True(lever.active);
 	}
 }

@@ -78,13 +78,12 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();
-		public string playing;
 		public void AddClip(string clipName, float length) { states.Add(new AnimationState { name = clipName, length = length }); }
 		public AnimationState this[string clipName] => states.FirstOrDefault(s => s.name == clipName);
 		public IEnumerator GetEnumerator() => states.GetEnumerator();
-		public bool Play(string clipName) { playing = clipName; return true; }
-		public void Stop() { playing = null; }
-		public void Sample() { playing = states.FirstOrDefault(s => s.enabled)?.name ?? playing; }
+		public bool Play(string clipName) => true;
+		public void Stop() { }
+		public void Sample() { }
 	}
 
 	public struct Keyframe

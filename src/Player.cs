@@ -668,8 +668,8 @@ public MoveMode		mvMode;
 				fwd *= 0.71f;
 				side *= 0.71f;
 			}
-			// Flattened, normalised camera axes keep pitch from changing walking speed; vel is kept for throws
-			// and the moving check.
+			// Flattened, normalised camera axes keep pitch from changing walking speed; vel is kept
+			// for throws and the moving check.
 			vel = new Vector3(cam.forward.x,0,cam.forward.z).normalized*fwd + new Vector3(cam.right.x,0,cam.right.z).normalized*side;
 			vel *= moveSpeed*moveSpeedMult;
 			transform.Translate(vel*dt);

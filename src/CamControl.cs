@@ -52,8 +52,11 @@ public class CamControl : MonoBehaviour
 
     public void SetRot (Vector3 rot)
     {
-        // Cancels any running turn or shake so neither overrides the rotation set here.
+        // Cancels any running turn or shake so neither overrides the rotation set here, and gives
+        // back the free look and the rest position that they would have restored.
         StopAllCoroutines();
+        lookFree = true;
+        cam.localPosition = Vector3.zero;
         cam.localEulerAngles = rot;
         p.setPitchYaw();
     }

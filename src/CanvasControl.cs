@@ -327,7 +327,7 @@ public class CanvasControl: MonoBehaviour
 			if (whiteRoom) {
 				if (won) {
 					// Works only once both end panels are open, that is, after 12s.
-					if (UICGsOn [1] == UICG.ExitToMenu) {
+					if (UICGsOn.Count > 1 && UICGsOn [1] == UICG.ExitToMenu) {
 						mm.RestartAtMenu ();
 						PlayerPrefs.SetInt ("Won", 2);
 					}

@@ -209,8 +209,8 @@ public class GrabG : MonoBehaviour
     }
     
     /// <summary>
-    /// With one clue the fan is skipped and the clue goes straight to the hand. Otherwise any held
-    /// object is dropped and the fan opens 0.3 s later.
+    /// With one clue the fan is skipped and the clue goes straight to the hand, dropping a held
+    /// item. Otherwise any held object is dropped and the fan opens 0.3 s later.
     /// </summary>
     public void ShowInventory()
     {
@@ -218,6 +218,8 @@ public class GrabG : MonoBehaviour
         AudioManager.MakeSource(heldLoc.gameObject, "invUp");
         if (cluesOwned == 1)
         {
+            if (p.heldItem != null)
+                p.AbortHold(false);
             Clue c = clues[0];
             c.gameObject.SetActive(true);
             p.heldClue = c;
@@ -439,7 +441,7 @@ public class GrabG : MonoBehaviour
 
             for (float f = 0; f < dur; f += Time.deltaTime)
             {
-                float easeT = Sinusoidal(f / 2 / dur);
+                float easeT = Sinusoidal(f / dur);
                 var pos = Vector3.Lerp(fP, tP, easeT);
                 gt.position = pos;
                 gt.rotation = Quaternion.Slerp(fQ, tQ, easeT);
@@ -451,9 +453,9 @@ public class GrabG : MonoBehaviour
             tQ = dt.rotation;
             tP = dt.position;
 
-            for (float f = dur/2; f < dur; f += Time.deltaTime)
+            for (float f = 0; f < dur; f += Time.deltaTime)
             {
-                float easeT = Sinusoidal(f / 2 / dur);
+                float easeT = Sinusoidal(f / dur);
                 var pos = Vector3.Lerp(fP, tP, easeT);
                 gt.position = pos;
                 gt.rotation = Quaternion.Slerp(fQ, tQ, easeT);

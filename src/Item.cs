@@ -68,6 +68,8 @@ public class Item : MonoBehaviour
         // Physics goes off first so the item stops responding to gravity once grabbed. Clearing
         // holeFilled frees that hole for another item.
         PhysicsOff();
+        // Stops a settle after an earlier drop, which would turn PlayerPhysColl back on while held.
+        StopAllCoroutines();
         //if filled a hole, unfill it, as your top hole
         if (holeFilled != null)
         {
@@ -190,7 +192,7 @@ public class Item : MonoBehaviour
 
     public void Jitter(float strength=1f)
     {
-        shaker.shakeMe(1f);
+        shaker.shakeMe(strength);
     }
 
     public void PassVel(Vector3 forward, Vector3 vel)

@@ -108,7 +108,7 @@ public class Loader : MonoBehaviour
             
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             bf.Binder = new PlayerDataBinder();
-            System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open);
+            using System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open);
             PlayerData data = (PlayerData)bf.Deserialize(file);
             file.Close();
             print("Loading, " + data.name + " prog: " +data.progress + " t: " +data.timer);

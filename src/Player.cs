@@ -604,6 +604,7 @@ public MoveMode		mvMode;
 		// GRAB MOUSEY
 		if (FPS_mouse){
 			if (cc.lookFree)	rotating = true;	// in this mode, mouse always rotates as long as it is over the screen.
+			else	rotating = false;
 		}
 		else	{ 	if(Input.GetMouseButton(1) && cc.lookFree)	rotating = true;	// drag to rotate
 			else	rotating = false;
@@ -676,6 +677,7 @@ public MoveMode		mvMode;
 					
 			CheckMapBound();	
 		}
+		else	vel = Vector3.zero;		// no stale walk for the moving check and throws
 		
 		// MOVING UPDATE
 		if (!moving)	{
@@ -726,6 +728,7 @@ public MoveMode		mvMode;
 							HideInventory();
 						}
 						else	{
+							AbortHold();		// what is held goes first, as a click on a clue does
 							GrabClue(gg.focusedClue);
 							HideInventory();
 						}

@@ -26,6 +26,8 @@ public class Proximity : MonoBehaviour {
 
     void Start() {
         homeTrans = ren.transform;
+        // Read before Enable or Disable, so a GlowOff run from Start keeps the material's own colour.
+        origColor = ren.material.GetColor("_Color");
         if(glowLight != null) {
             glowLight.color = glowColor;
         }
@@ -34,8 +36,6 @@ public class Proximity : MonoBehaviour {
         } else {
             Disable();
         }
-        // Read after Enable or Disable, so a GlowOff run from Start sees origColor still unset.
-        origColor = ren.material.GetColor("_Color");
     }
 
     // Update is called once per frame

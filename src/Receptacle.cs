@@ -34,7 +34,7 @@ public class Receptacle : MonoBehaviour {
         if(correct == unlockCombo.Length && !unlocked) {
             Unlocked();
         } else {
-            if(unlocked) {
+            if(unlocked && correct != unlockCombo.Length) {
                 // Relock fires only while unlocked, so repeated failing checks raise its event
                 // once.
                 Relocked();

@@ -80,6 +80,11 @@ public class PlayerTests
 	public void CluesAreTakenStowedFannedFocusedTakenOutAndHidden()
 	{
 		Player p = World.Play(1);
+		World.Take("key", new Vector3(2.6f, 0, -2.5f));
+		World.Press("Inventory");
+		World.Run(1f);
+		Assert.Null(p.heldItem);
+		Assert.Equal("clue0", p.heldClue.name);
 		World.LookAt(new Vector3(5, 1, -29), new Vector3(5.2f, 0, -27.5f));
 		World.Press("Manip");
 		World.Run(1f);
@@ -117,6 +122,19 @@ public class PlayerTests
 		World.Run(1f);
 		Assert.False(p.gg.inventoryUp);
 		Assert.False(World.Named("clue0") != null || World.Named("clue1") != null);
+
+		p = World.Play(8);
+		World.Use("GreenSunCube", new Vector3(-1.6f, 0, -1), 0.85f);
+		World.Press("Inventory");
+		World.Run(1f);
+		Input.SetAxis("Mouse X", 1);
+		World.Run(0.2f);
+		Input.SetAxis("Mouse X", 0);
+		World.Run(0.1f);
+		World.Press("Manip");
+		World.Run(1f);
+		Assert.Null(p.heldItem);
+		Assert.NotNull(p.heldClue);
 		Assert.Empty(World.Errors);
 	}
 

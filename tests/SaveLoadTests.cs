@@ -92,6 +92,7 @@ public class SaveLoadTests
 			Assert.Equal(Clues[k], p.gg.cluesOwned);
 			Assert.Null(World.Panel("Blackout"));
 			Assert.Equal(1f, p.rotSpeedSlowMult);
+			Assert.Equal(Vector3.zero, World.Find<Camera>().transform.localPosition);
 			Assert.Equal(k >= 1, World.Named("hatch").GetComponent<StateSwitcher>().state == 2);
 			Assert.Equal(k >= 3, World.Named("podium").GetComponent<StateSwitcher>().state == 1);
 			Assert.Equal(k == 5, World.Named("keyhole").GetComponent<Hole>().heldItem != null);

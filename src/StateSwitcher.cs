@@ -46,7 +46,7 @@ public class StateSwitcher : MonoBehaviour {
 	// a switch will make it chew the queue on update function
 	public float SwitchState (int newState, How how = How.Play) {
 		float f = checkAnimLength(newState);
-		AddActionToQueue(new Qaction("SwitchState", (int)newState, f, how));
+		AddActionToQueue(new Qaction("SwitchState", newState, f, how));
 		return f;
 	}
 	
@@ -59,7 +59,7 @@ public class StateSwitcher : MonoBehaviour {
 	}
 	
 	public void AddWait(float dur) {
-		AddActionToQueue(new Qaction("Wait", (float)dur));
+		AddActionToQueue(new Qaction("Wait", dur));
 	}
 	public void AddDisable() {
 		AddActionToQueue(new Qaction("Disable", 0));
@@ -127,7 +127,7 @@ public class StateSwitcher : MonoBehaviour {
 	void newAction (Qaction a) { // called when you need a new action in the list
 		timer = a.dur;
 		if (a.name == "SwitchState") {
-			SwitchStateAnim((int)a.num, a.how);
+			SwitchStateAnim(a.num, a.how);
 		}
 		else if (a.name == "ClearMoBlur") {
 			StartCoroutine(ClearMoBlur());
@@ -158,8 +158,7 @@ public class StateSwitcher : MonoBehaviour {
 	}
 	
 	float SwitchStateAnim(int newState, How how) {
-		string newAnim = string.Empty;
-		newAnim = animList[newState].name;
+		string newAnim = animList[newState].name;
 		float f = 0;
 
 		anim.Stop();
@@ -181,16 +180,16 @@ public class StateSwitcher : MonoBehaviour {
 			anim[newAnim].speed = 1;
 			f = anim[newAnim].length;
 			if (sta!=null) {
-				sta.UpdateMe((int)newState);
+				sta.UpdateMe(newState);
 			}
 		}
 		if (how == How.Stay) {
 			// Stay plays the clip but records the previous state, e.g. playing 2 leaves state at
 			// 1.
-			state = (int)newState-1;
+			state = newState-1;
 		}
 		else {
-			state = (int)newState;
+			state = newState;
 		}
 		return f;
 	}

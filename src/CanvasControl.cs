@@ -204,7 +204,7 @@ public class CanvasControl: MonoBehaviour
 	/// </summary>
 	IEnumerator FadeOffIE(UICG which = UICG.PassThru, float waitFirst = 0f, float dur = 0.5f)
 	{
-		CanvasGroup cg = new CanvasGroup ();
+		CanvasGroup cg;
 		if (which != UICG.PassThru) {
 			cg = uidic [which];
 			UICGsOn.Remove (which);

@@ -113,7 +113,7 @@ public class GameMaster : MonoBehaviour
     /// Three batches of events 0.5 s apart, the last firing 1.5 s after start. Listeners chain on
     /// one another, so the order matters.
     /// </summary>
-    System.Collections.IEnumerator EventQueue()
+    IEnumerator EventQueue()
     {
         float waitFirst = 0.5f;
 

@@ -34,7 +34,7 @@ public class GrabG : MonoBehaviour
         ilSS = inventoryLoc.GetComponent<StateSwitcher>();
         stowSS = stowLoc.GetComponent<StateSwitcher>();
         // The Player is expected to be the first child of this object's parent.
-        p = (Player)transform.parent.GetChild(0).GetComponent<Player>();
+        p = transform.parent.GetChild(0).GetComponent<Player>();
         InitInventory();
     }
 

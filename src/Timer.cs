@@ -46,7 +46,7 @@ public class Timer : MonoBehaviour {
 		int hours = (int)Mathf.Floor(t/60/60);
 		// Seconds within the minute, e.g. t = 3725 gives 1 h, 02 m, 05 s.
 		int seconds = (int)(Mathf.Floor(t - hours*60*60) % 60);
-		int minutes = (int)Mathf.Floor((t-hours*1*60*60)/60);
+		int minutes = (int)Mathf.Floor((t-hours*60*60)/60);
 		
 		// Hours appear only from 3600 s on; below that minutes can run up to 59.
 		if (hours>0) {

@@ -24,7 +24,6 @@ public class ElevatorBox : MonoBehaviour
     /// </summary>
     public void Triggered(string ins)
     {
-        int ogState = ss.state;
         if (ins == "buttonUp")
         {
             ss.SwitchState(2, StateSwitcher.How.Play);

@@ -427,8 +427,7 @@ public class GrabG : MonoBehaviour
             for (float f = 0; f < dur; f += Time.deltaTime)
             {
                 float easeT = Sinusoidal(f / dur);
-                var pos = Vector3.Lerp(fP, tP, easeT);
-                gt.position = pos;
+                gt.position = Vector3.Lerp(fP, tP, easeT);
                 gt.rotation = Quaternion.Slerp(fQ, tQ, easeT);
                 yield return null;
             }
@@ -442,8 +441,7 @@ public class GrabG : MonoBehaviour
             for (float f = 0; f < dur; f += Time.deltaTime)
             {
                 float easeT = Sinusoidal(f / dur);
-                var pos = Vector3.Lerp(fP, tP, easeT);
-                gt.position = pos;
+                gt.position = Vector3.Lerp(fP, tP, easeT);
                 gt.rotation = Quaternion.Slerp(fQ, tQ, easeT);
                 yield return null;
             }
@@ -456,8 +454,7 @@ public class GrabG : MonoBehaviour
             for (float f = 0; f < dur; f += Time.deltaTime)
             {
                 float easeT = Sinusoidal(f / dur);
-                var pos = Vector3.Lerp(fP, tP, easeT);
-                gt.position = pos;
+                gt.position = Vector3.Lerp(fP, tP, easeT);
                 gt.rotation = Quaternion.Slerp(fQ, tQ, easeT);
                 yield return null;
             }
@@ -478,10 +475,8 @@ public class GrabG : MonoBehaviour
         float dur = 0.5f;
         Quaternion fQ = g.rotation;
         Vector3 fP = g.position;
-        Quaternion tQ = Quaternion.identity;
-        Vector3 tP = Vector3.zero;
-        tQ = heldLoc.rotation;
-        tP = heldLoc.position;
+        Quaternion tQ = heldLoc.rotation;
+        Vector3 tP = heldLoc.position;
 
         for (float f = 0; f < dur; f += Time.deltaTime)
         {
@@ -489,8 +484,7 @@ public class GrabG : MonoBehaviour
             {
                 float easeT = Sinusoidal(f / dur);
 
-                var pos = Vector3.Lerp(fP, tP, easeT);
-                g.position = pos;
+                g.position = Vector3.Lerp(fP, tP, easeT);
 
                 g.rotation = Quaternion.Slerp(fQ, tQ, easeT);
             }

@@ -460,8 +460,6 @@ public class Loader : MonoBehaviour
 
     private void ActivateAllSunCubes()
     {
-        int i = 0;
-
         //for each of the sun cubes
         foreach (Transform sc in scList)
         {
@@ -470,7 +468,6 @@ public class Loader : MonoBehaviour
 
             //make it active
             scg.AutoActivate();
-            i++;
         }
 
     }

@@ -186,8 +186,7 @@ public MoveMode		mvMode;
 	/// Maps FOV 20..50 onto 0..1; FOV 35 gives 0.5.
 	/// </summary>
 	float		calcZoomPerc()	{			// Curr Camera FOV to Percent Zoom out full (5,0 to Limit of ZOOM)
-		float		perc = (thecam.fieldOfView-zoomMinMax.x)/(zoomMinMax.y-zoomMinMax.x);
-		return perc;
+		return (thecam.fieldOfView-zoomMinMax.x)/(zoomMinMax.y-zoomMinMax.x);
 	}
 	/// <summary>
 	/// Lower FOV means more zoomed in; goal is clamped to 20..50 and eased over two seconds in
@@ -254,14 +253,12 @@ public MoveMode		mvMode;
 	bool	CheckDrop (Transform hitT)	{
 		bool	dropIt = false;
 		if(heldClue != null)	{
-			Transform	briefProx = heldClue.transform;
-			if (hitT == briefProx){
+			if (hitT == heldClue.transform){
 				dropIt = true;
 			}
 		}
 		else if(heldItem != null)	{
-			Transform	briefProx = heldItem.transform;
-			if (hitT == briefProx){
+			if (hitT == heldItem.transform){
 				dropIt = true;
 			}
 		}
@@ -272,11 +269,9 @@ public MoveMode		mvMode;
 	/// </summary>
 	Ray			shootRay ()	{
 		if (FPS_mouse){
-			Ray		fpsRay = new Ray(cam.position, cam.forward);
-			return	fpsRay;
+			return	new Ray(cam.position, cam.forward);
 		}
-		Ray		ray = thecam.ScreenPointToRay(Input.mousePosition);
-		return	ray;
+		return	thecam.ScreenPointToRay(Input.mousePosition);
 	}
 	void 		ShootRayClue ()	{
 		RaycastHit	hit;

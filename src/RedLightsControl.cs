@@ -29,8 +29,8 @@ public class RedLightsControl : MonoBehaviour
 
 	public void KillAllButLastLoad()
 	{
-		// Fourteen AddOne calls from a count of zero reach total and fire AllRedButLast.
-		for(int i = 0; i < 14; i++)
+		// From a count of zero, total AddOne calls fire AllRedButLast.
+		for(int i = 0; i < total; i++)
 		{
 			AddOne();
 		}

@@ -91,20 +91,19 @@ public class Apse : MonoBehaviour {
     }
 
     /// <summary>
-    /// Flips between open and closed. i is the target window state and j the door state. A jammed
-    /// door stays at 1 even when closing.
+    /// Flips between open and closed. A jammed door stays at 1 even when closing.
     /// </summary>
     void ApseShuttersToggle ()
     {
-        int i = 0;
-        int j = 0;
-        State s = State.Closed;
+        int windowState = 0;
+        int doorState = 0;
+        State newState = State.Closed;
 
         if (state == State.Closed || state == State.ClosedDoorJammed)
         {
-            i = 1;
-            j = 1;
-            s = State.Open;
+            windowState = 1;
+            doorState = 1;
+            newState = State.Open;
             if (!apseJambs.jammed)
                 apseJambs.Enable();
             ChangeColls(1);
@@ -113,11 +112,11 @@ public class Apse : MonoBehaviour {
         }
         else
         {
-            i = 2;
+            windowState = 2;
             if (apseJambs.jammed)
             {
-                j = 1;
-                s = State.ClosedDoorJammed;
+                doorState = 1;
+                newState = State.ClosedDoorJammed;
                 ChangeColls(2);
                 foreach (Hole h in holesList)
                 {
@@ -127,8 +126,8 @@ public class Apse : MonoBehaviour {
             }
             else
             {
-                j = 2;
-                s = State.Closed;
+                doorState = 2;
+                newState = State.Closed;
                 apseJambs.Disable();
                 ChangeColls(0);
                 foreach (Hole h in holesList)
@@ -140,14 +139,14 @@ public class Apse : MonoBehaviour {
         {
             // Each window gets a random delay of 0.2 to 0.95 s so the shutters don't move in step.
             sws.AddWait(Random.value * 0.75f + 0.2f);
-            sws.SwitchState(i);
+            sws.SwitchState(windowState);
         }
 
         // The door is switched only when it is not already in the target state.
-        if (doorSS.state != j)
-            doorSS.SwitchState(j);
+        if (doorSS.state != doorState)
+            doorSS.SwitchState(doorState);
 
-        state = s;
+        state = newState;
     }
 
     /// <summary>

@@ -105,13 +105,13 @@ public class AudioManager : MonoBehaviour
         trackNames.Add("darkStar");
         trackNames.Add("fox1b");
         trackNames.Add("fox1aa");
-        string nT = string.Empty;
+        string nextTrack;
         // Redraws until the pick differs from the last track, so no track plays twice in a row.
         do {
-            nT = trackNames[Random.Range(0, trackNames.Count)];
-        } while (nT == am.curTrackName);
-        MakeSourceMusic(nT);
-        am.curTrackName = nT;
+            nextTrack = trackNames[Random.Range(0, trackNames.Count)];
+        } while (nextTrack == am.curTrackName);
+        MakeSourceMusic(nextTrack);
+        am.curTrackName = nextTrack;
 
         // The next shuffle fires after the length of music[0]'s clip; with music off there is none.
         if (am.music[0] != null)

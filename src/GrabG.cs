@@ -44,15 +44,15 @@ public class GrabG : MonoBehaviour
     /// </summary>
     private void InitInventory()
     {
-        foreach (Transform ty in ilsub)
+        foreach (Transform slot in ilsub)
         {
-            if (ty.name == "null")
+            if (slot.name == "null")
             {
                 continue;
             }
             else
             {
-                inventorySlots.Add(ty);
+                inventorySlots.Add(slot);
             }
             
         }
@@ -80,15 +80,15 @@ public class GrabG : MonoBehaviour
 
         // A temporary pivot at ilsub's origin swings each slot into place. Reparenting back to
         // ilsub keeps the slot's world pose, and the pivot is destroyed afterwards.
-        Transform ty = new GameObject().transform;
-        ty.SetParent(ilsub, false);
+        Transform pivot = new GameObject().transform;
+        pivot.SetParent(ilsub, false);
         foreach (Transform t in inventorySlots)
         {
             t.localPosition = Vector3.zero;
-            ty.localPosition = Vector3.zero;
-            ty.localEulerAngles = Vector3.zero;
-            t.parent = ty;
-            ty.localEulerAngles = new Vector3(0, 0, -totalAngle / 2 + (angleEach * i+1) + UnityEngine.Random.Range(-1, 1));
+            pivot.localPosition = Vector3.zero;
+            pivot.localEulerAngles = Vector3.zero;
+            t.parent = pivot;
+            pivot.localEulerAngles = new Vector3(0, 0, -totalAngle / 2 + (angleEach * i+1) + UnityEngine.Random.Range(-1, 1));
             t.localEulerAngles = new Vector3(-5, -10, -90);
             // Pushes each slot 0.4 out along the rotated pivot and 0.03 further along z per index,
             // so later slots stack behind earlier ones.
@@ -96,7 +96,7 @@ public class GrabG : MonoBehaviour
             t.parent = ilsub;
             i++;
         }
-        Destroy(ty.gameObject);
+        Destroy(pivot.gameObject);
     }
 
     /// <summary>
@@ -105,7 +105,7 @@ public class GrabG : MonoBehaviour
     /// </summary>
     public void FocusOneClue(Transform t)
     {
-        bool self = false;
+        bool newFocus = false;
         if (t == null)
         {
             if (focusedClue != null)
@@ -119,14 +119,14 @@ public class GrabG : MonoBehaviour
 
         if (focusedClue == null)
         {
-            self = true;
+            newFocus = true;
         }
         else if (t.name != focusedClue.name)
         {
-            self = true;
+            newFocus = true;
         }
         
-        if(self)
+        if(newFocus)
         {
             foreach (Clue c in clues)
             {

@@ -100,8 +100,8 @@ public class Loader : MonoBehaviour
 
         // A prog other than -1 wins even when a save file exists, and the timer then stays 0. With
         // no file and prog -1, progress stays -1, so no stage block in SetMapOnLoad runs.
-        int p = 0; //progress
-        float t = 0f;    //timer
+        int progress = 0;
+        float timer = 0f;
         //start off with 0, unless loading a previous presaved game
         if (System.IO.File.Exists(filePath) && prog==-1)
         {
@@ -112,20 +112,20 @@ public class Loader : MonoBehaviour
             PlayerData data = (PlayerData)bf.Deserialize(file);
             file.Close();
             print("Loading, " + data.name + " prog: " +data.progress + " t: " +data.timer);
-            p = data.progress;
-            t = data.timer;
+            progress = data.progress;
+            timer = data.timer;
         }
         else
         {
-            p = prog;
+            progress = prog;
         }
         //set the timer
-        print("setting timer: " + t);
-        td.SetTimer(t);
+        print("setting timer: " + timer);
+        td.SetTimer(timer);
         // Returns before the map is set. The stages are applied over the following frames.
-        StartCoroutine(SetMapOnLoad(p));
+        StartCoroutine(SetMapOnLoad(progress));
 
-        return p;
+        return progress;
 
     }
 

@@ -27,13 +27,13 @@ public class WhiteRoom : MonoBehaviour {
 
     IEnumerator EndGameCo(){
         yield return new WaitForSeconds(5f);
-        ClueGrabCo(lastClue);
+        ClueGrab(lastClue);
     }
 
     IEnumerator StartMenuCo(string which="menu"){
         // The clue comes 1 s after the call and the menu 0.6 s later.
         yield return new WaitForSeconds(1);
-        ClueGrabCo(menuClue);
+        ClueGrab(menuClue);
         yield return new WaitForSeconds(.6f);
         // Any value other than "about" opens the main menu.
         if(which=="about"){
@@ -43,7 +43,7 @@ public class WhiteRoom : MonoBehaviour {
         }
     }
 
-    void ClueGrabCo(Clue c){
+    void ClueGrab(Clue c){
         // Puts the clue 6 units along the camera's facing direction.
         c.transform.position = cam.position + cam.forward*6;
         p.gg.GoGrabClue(c);

@@ -62,7 +62,7 @@ public class SunOrbit : MonoBehaviour {
 	void Update () {
 		if (orbiting) {
 			// Turns about local Y at speed degrees per second.
-			transform.localEulerAngles += (new Vector3 (0, 1, 0) * speed * Time.deltaTime);
+			transform.localEulerAngles += Vector3.up * speed * Time.deltaTime;
 		}
 	}
 }
